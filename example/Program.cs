@@ -1,0 +1,1 @@
+Game.Run(System.Console.In, System.Console.Out);
