@@ -129,4 +129,175 @@ public class FarmTests
         Do("look 180 15 1", "wait 2");
         Assert.Empty(cursor.touching);
     }
+
+    [Fact]
+    public void BuildModeSnapsThePaidBuildingToTheMapAndRefusesOverlapsAndShortMoney()
+    {
+        var shown = Farm("look 180 -5 1", "press b", "button Wheat farm", "wait 2", "show");
+        Assert.Contains("cursor: (0, 0.01, -20) noClip", shown);
+        Assert.DoesNotContain("price", shown);
+        // 45.8 away, kept 15 inside the map's edge at -50.
+        Assert.Contains("cursor: (0, 0.01, -35) noClip", Do("look 0 3 1", "wait 2", "show"));
+
+        shown = Do("look 0 -3 1", "press mouse", "wait 2", "show");
+        Assert.Contains("building: WheatFarm (0, 0.01, -20)", shown);
+        Assert.Contains("Money: £80", shown);
+        Assert.Contains("clip\n", shown);
+        shown = Do("press mouse", "show");
+        Assert.Single(shown.Split("building:").Skip(1));
+        Assert.Contains("Money: £80", shown);
+
+        Assert.Contains("cursor: (30, 0.01, 30) noClip", Do("look -135 3 1", "wait 2", "show"));
+        Materials()["Money"] = 10;
+        shown = Do("press mouse", "press escape", "show");
+        Assert.Single(shown.Split("building:").Skip(1));
+        Assert.Contains("Money: £10", shown);
+        Assert.DoesNotContain("cursor:", shown);
+
+        // Looking at the sky, a building button only closes the window.
+        shown = Do("look 0 10 1", "press b", "button Wheat farm", "wait 2", "show");
+        Assert.DoesNotContain("cursor:", shown);
+        Assert.DoesNotContain("price", shown);
+        Assert.False(Controller<BuildingManager>().inBuildMode);
+    }
+
+    [Fact]
+    public void ProducersMakeGoodsEachCycleOnlyFromEnoughIngredients()
+    {
+        Farm();
+        UpgradeTo(2);
+        var m = Materials();
+        m["Money"] = 10000;
+        m["Flour"] = 0;
+        Do("look 180 -5 1");
+        Place("Flour mill");
+        m["Wheat"] = 5;
+        var shown = Do("wait 130", "show");
+        Assert.Contains("Wheat: 0", shown);
+        Assert.Contains("Flour: 5", shown);
+        Assert.Contains("Flour: 5", Do("wait 130", "show"));
+
+        Do("look -45 3 1");
+        Place("Baker");
+        m["Water"] = 5;
+        shown = Do("wait 130", "show");
+        Assert.Contains("Flour: 0", shown);
+        Assert.Contains("Water: 0", shown);
+        Assert.Contains("Bread: 5", shown);
+
+        Do("look 90 0 1");
+        Place("Well");
+        shown = Do("wait 130", "show");
+        Assert.Contains("Water: 5", shown);
+        Assert.Contains("Bread: 5", shown);
+
+        // The farm's wheat goes through the mill and the baker at once.
+        Do("look 180 0 1");
+        Place("Wheat farm");
+        shown = Do("wait 130", "show");
+        Assert.Equal(4, shown.Split("building:").Length - 1);
+        Assert.Contains("Wheat: 0", shown);
+        Assert.Contains("Bread: 10", shown);
+    }
+
+    [Fact]
+    public void SellersTradeABatchWithinReachForItsPrice()
+    {
+        var shown = Farm("press mouse", "show");
+        Assert.Contains("Flour seller sign: 10 flour -> £50", shown);
+        Assert.Contains("Bread seller sign: 10 bread -> £200", shown);
+        Assert.Contains("Money: £100", shown);
+        Assert.DoesNotContain("particles:", shown);
+
+        Materials()["Flour"] = 15;
+        shown = Do("press mouse", "show");
+        Assert.Contains("Flour: 5", shown);
+        Assert.Contains("Money: £150", shown);
+        Assert.Contains("particles: Flour seller", shown);
+
+        Materials()["Bread"] = 10;
+        shown = Do("look 90 0 1", "press mouse", "show");
+        Assert.Contains("Bread: 0", shown);
+        Assert.Contains("Money: £350", shown);
+        Assert.Contains("particles: Bread seller", shown);
+
+        Materials()["Bread"] = 10;
+        Assert.Contains("Bread: 10", Do("hold s 120", "press mouse", "show"));
+    }
+
+    [Fact]
+    public void FarmUpgraderTakesEachLevelsCostAndGrowsTheMap()
+    {
+        var shown = Farm("look -90 0 1", "press mouse", "show");
+        Assert.Contains("grid: Level 0, 20 x 20 squares", shown);
+        Assert.DoesNotContain("particles:", shown);
+
+        Materials()["Wheat"] = 10;
+        shown = Do("press mouse", "press b", "show");
+        Assert.Contains("grid: Level 1, 30 x 30 squares", shown);
+        Assert.Contains("Wheat: 0", shown);
+        Assert.Contains("particles: Farm upgrader", shown);
+        Assert.Contains("buttons: Wheat farm, Flour mill\n", shown);
+
+        Materials()["Flour"] = 100;
+        shown = Do("press b", "press mouse", "press b", "show");
+        Assert.Contains("grid: Level 2, 40 x 40 squares", shown);
+        Assert.Contains("Money: £50", shown);
+        Assert.Contains("Flour: 0", shown);
+        Assert.Contains("buttons: Wheat farm, Flour mill, Well, Baker\n", shown);
+
+        Materials()["Wheat"] = 100;
+        Materials()["Flour"] = 100;
+        shown = Do("press b", "press mouse", "show");
+        Assert.Contains("grid: Level 2", shown);
+        Assert.Contains("Wheat: 100", shown);
+        // The build bounds follow: 17 squares from the centre instead of 7.
+        Assert.Contains("cursor: (0, 0.01, -85)", Do("look -90 -1 1", "press b", "button Wheat farm", "wait 2", "show"));
+    }
+
+    [Fact]
+    public void EscapeEndsBuildModeThenClosesTheWindowThenPausesTime()
+    {
+        Farm("look 180 -5 1", "press tab");
+        Assert.DoesNotContain("cursor:", Place("Wheat farm") + Do("show"));
+        Assert.Contains("pointer: locked", Do("press b", "press escape", "show"));
+
+        var shown = Do("press escape", "wait 300", "show");
+        Assert.Contains("Paused: Game paused", shown);
+        Assert.Contains("buttons: Resume, Main menu, Quit\n", shown);
+        Assert.Contains("pointer: free", shown);
+        Assert.DoesNotContain("Money:", shown);
+
+        shown = Do("press escape", "show");
+        Assert.DoesNotContain("Paused", shown);
+        Assert.Contains("Money: £80", shown);
+        Assert.DoesNotContain("Wheat:", shown);
+        Assert.Contains("Wheat: 0", Do("press tab", "show"));
+
+        Assert.Contains("Wheat: 5", Do("press escape", "button Resume", "wait 130", "show"));
+        Assert.Contains("buttons: Play, Quit", Do("press escape", "button Main menu", "wait 1", "show"));
+        Assert.Equal(1, Time.timeScale);
+        Do("button Play", "wait 1", "press escape", "button Quit");
+        Assert.True(Engine.Quit);
+    }
+
+    [Fact]
+    public void GTogglesTheGrid()
+    {
+        Assert.DoesNotContain("grid:", Farm("press g", "show"));
+        Assert.Contains("grid: Level 0", Do("press g", "show"));
+    }
+
+    [Fact]
+    public void FlourMillSailsTurn()
+    {
+        Farm();
+        UpgradeTo(1);
+        Do("look 180 -5 1");
+        Place("Flour mill");
+        var sails = GameObject.Find("Sails").transform;
+        float angle = sails.localEulerAngles.z;
+        Do("wait 10");
+        Assert.Equal(angle + 20, sails.localEulerAngles.z);
+    }
 }
