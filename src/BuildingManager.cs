@@ -172,9 +172,9 @@ public class BuildingManager : MonoBehaviour
                 // grid squares.
                 buildingCursor.GetComponent<MeshRenderer>().material.mainTextureScale = new Vector2(buildingSizes[buildingType].x / 10, buildingSizes[buildingType].y / 10);
             }
-            // Placement needs a click, enough money and no overlap, and also needs
-            // checkForClipping set; with it cleared nothing is ever placed.
-            if (click.WasPerformedThisFrame() && materialsController.materials["Money"] >= buildingCosts[buildingType] && !isColliding && checkForClipping)
+            // Placement needs a click, enough money and, while checkForClipping is set, no
+            // overlap.
+            if (click.WasPerformedThisFrame() && materialsController.materials["Money"] >= buildingCosts[buildingType] && !(isColliding && checkForClipping))
             {
                 switch (buildingType)
                 {

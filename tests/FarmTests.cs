@@ -146,11 +146,18 @@ public class FarmTests
         shown = Do("press mouse", "show");
         Assert.Single(shown.Split("building:").Skip(1));
         Assert.Contains("Money: £80", shown);
+        // With checkForClipping cleared in the Inspector, overlaps are not checked.
+        var checkForClipping = typeof(BuildingManager).GetField("checkForClipping", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        checkForClipping.SetValue(Controller<BuildingManager>(), false);
+        shown = Do("press mouse", "show");
+        Assert.Equal(2, shown.Split("building:").Length - 1);
+        Assert.Contains("Money: £60", shown);
+        checkForClipping.SetValue(Controller<BuildingManager>(), true);
 
         Assert.Contains("cursor: (30, 0.01, 30) noClip", Do("look -135 3 1", "wait 2", "show"));
         Materials()["Money"] = 10;
         shown = Do("press mouse", "press escape", "show");
-        Assert.Single(shown.Split("building:").Skip(1));
+        Assert.Equal(2, shown.Split("building:").Length - 1);
         Assert.Contains("Money: £10", shown);
         Assert.DoesNotContain("cursor:", shown);
 
