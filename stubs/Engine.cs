@@ -32,6 +32,7 @@ namespace UnityEngine
             Device.Clear();
             last.Clear();
             Quit = false;
+            pending = null;
             Load(scene);
         }
 

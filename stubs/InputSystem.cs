@@ -12,7 +12,6 @@ namespace UnityEngine.InputSystem
     {
         internal static readonly List<InputAction> all = new List<InputAction>();
 
-        public string name;
         readonly InputActionType type;
         /// <summary>A plain binding has one path; a 2DVector composite has Up, Down, Left, Right.</summary>
         readonly List<string[]> bindings = new List<string[]>();
@@ -26,7 +25,6 @@ namespace UnityEngine.InputSystem
 
         public InputAction(string name = null, InputActionType type = default, string binding = null)
         {
-            this.name = name;
             this.type = type;
             if (binding != null) AddBinding(binding);
             all.Add(this);

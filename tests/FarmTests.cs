@@ -20,6 +20,11 @@ public class FarmTests
 
     static string Farm(params string[] commands) => Do(new[] { "button Play", "wait 1" }.Concat(commands).ToArray());
 
+    static void Shows(string shown, params string[] lines)
+    {
+        foreach (var line in lines) Assert.Contains(line, shown);
+    }
+
     static T Controller<T>() => GameObject.Find("GameController").GetComponent<T>();
 
     static System.Collections.Generic.Dictionary<string, int> Materials() => Controller<MaterialsController>().materials;
@@ -90,8 +95,7 @@ public class FarmTests
     [Fact]
     public void MaterialsReadoutStartsAtTheStockAndTabTogglesIt()
     {
-        var shown = Farm("press m", "show");
-        foreach (var line in new[] { "Money: £100", "Wheat: 0", "Flour: 0", "Water: 0", "Bread: 0" }) Assert.Contains(line, shown);
+        Shows(Farm("press m", "show"), "Money: £100", "Wheat: 0", "Flour: 0", "Water: 0", "Bread: 0");
         Assert.DoesNotContain("Wheat:", Do("press tab", "show"));
         Assert.Contains("Wheat: 0", Do("press tab", "show"));
     }
@@ -100,10 +104,7 @@ public class FarmTests
     public void BuildingWindowShowsPricesAndOnlyUnlockedBuildingsAndFreesThePointer()
     {
         var shown = Farm("press b", "look 30 0 1", "show");
-        Assert.Contains("Wheat farm price: £20", shown);
-        Assert.Contains("buttons: Wheat farm\n", shown);
-        Assert.Contains("pointer: free", shown);
-        Assert.Contains("yaw 0", shown);
+        Shows(shown, "Wheat farm price: £20", "buttons: Wheat farm\n", "pointer: free", "yaw 0");
         Assert.Equal(new[] { "£50", "£300", "£500" }, new[] { "Flour mill", "Well", "Baker" }
             .Select(b => Scenes.Buttons[b].button.GetComponentInChildren<TMPro.TMP_Text>().text));
         shown = Do("press b", "show");
@@ -140,9 +141,7 @@ public class FarmTests
         Assert.Contains("cursor: (0, 0.01, -35) noClip", Do("look 0 3 1", "wait 2", "show"));
 
         shown = Do("look 0 -3 1", "press mouse", "wait 2", "show");
-        Assert.Contains("building: WheatFarm (0, 0.01, -20)", shown);
-        Assert.Contains("Money: £80", shown);
-        Assert.Contains("clip\n", shown);
+        Shows(shown, "building: WheatFarm (0, 0.01, -20)", "Money: £80", "clip\n");
         shown = Do("press mouse", "show");
         Assert.Single(shown.Split("building:").Skip(1));
         Assert.Contains("Money: £80", shown);
@@ -180,53 +179,42 @@ public class FarmTests
         Place("Flour mill");
         m["Wheat"] = 5;
         var shown = Do("wait 130", "show");
-        Assert.Contains("Wheat: 0", shown);
-        Assert.Contains("Flour: 5", shown);
+        Shows(shown, "Wheat: 0", "Flour: 5");
         Assert.Contains("Flour: 5", Do("wait 130", "show"));
 
         Do("look -45 3 1");
         Place("Baker");
         m["Water"] = 5;
         shown = Do("wait 130", "show");
-        Assert.Contains("Flour: 0", shown);
-        Assert.Contains("Water: 0", shown);
-        Assert.Contains("Bread: 5", shown);
+        Shows(shown, "Flour: 0", "Water: 0", "Bread: 5");
 
         Do("look 90 0 1");
         Place("Well");
         shown = Do("wait 130", "show");
-        Assert.Contains("Water: 5", shown);
-        Assert.Contains("Bread: 5", shown);
+        Shows(shown, "Water: 5", "Bread: 5");
 
         // The farm's wheat goes through the mill and the baker at once.
         Do("look 180 0 1");
         Place("Wheat farm");
         shown = Do("wait 130", "show");
         Assert.Equal(4, shown.Split("building:").Length - 1);
-        Assert.Contains("Wheat: 0", shown);
-        Assert.Contains("Bread: 10", shown);
+        Shows(shown, "Wheat: 0", "Bread: 10");
     }
 
     [Fact]
     public void SellersTradeABatchWithinReachForItsPrice()
     {
         var shown = Farm("press mouse", "show");
-        Assert.Contains("Flour seller sign: 10 flour -> £50", shown);
-        Assert.Contains("Bread seller sign: 10 bread -> £200", shown);
-        Assert.Contains("Money: £100", shown);
+        Shows(shown, "Flour seller sign: 10 flour -> £50", "Bread seller sign: 10 bread -> £200", "Money: £100");
         Assert.DoesNotContain("particles:", shown);
 
         Materials()["Flour"] = 15;
         shown = Do("press mouse", "show");
-        Assert.Contains("Flour: 5", shown);
-        Assert.Contains("Money: £150", shown);
-        Assert.Contains("particles: Flour seller", shown);
+        Shows(shown, "Flour: 5", "Money: £150", "particles: Flour seller");
 
         Materials()["Bread"] = 10;
         shown = Do("look 90 0 1", "press mouse", "show");
-        Assert.Contains("Bread: 0", shown);
-        Assert.Contains("Money: £350", shown);
-        Assert.Contains("particles: Bread seller", shown);
+        Shows(shown, "Bread: 0", "Money: £350", "particles: Bread seller");
 
         Materials()["Bread"] = 10;
         Assert.Contains("Bread: 10", Do("hold s 120", "press mouse", "show"));
@@ -241,23 +229,16 @@ public class FarmTests
 
         Materials()["Wheat"] = 10;
         shown = Do("press mouse", "press b", "show");
-        Assert.Contains("grid: Level 1, 30 x 30 squares", shown);
-        Assert.Contains("Wheat: 0", shown);
-        Assert.Contains("particles: Farm upgrader", shown);
-        Assert.Contains("buttons: Wheat farm, Flour mill\n", shown);
+        Shows(shown, "grid: Level 1, 30 x 30 squares", "Wheat: 0", "particles: Farm upgrader", "buttons: Wheat farm, Flour mill\n");
 
         Materials()["Flour"] = 100;
         shown = Do("press b", "press mouse", "press b", "show");
-        Assert.Contains("grid: Level 2, 40 x 40 squares", shown);
-        Assert.Contains("Money: £50", shown);
-        Assert.Contains("Flour: 0", shown);
-        Assert.Contains("buttons: Wheat farm, Flour mill, Well, Baker\n", shown);
+        Shows(shown, "grid: Level 2, 40 x 40 squares", "Money: £50", "Flour: 0", "buttons: Wheat farm, Flour mill, Well, Baker\n");
 
         Materials()["Wheat"] = 100;
         Materials()["Flour"] = 100;
         shown = Do("press b", "press mouse", "show");
-        Assert.Contains("grid: Level 2", shown);
-        Assert.Contains("Wheat: 100", shown);
+        Shows(shown, "grid: Level 2", "Wheat: 100");
         // The build bounds follow: 17 squares from the centre instead of 7.
         Assert.Contains("cursor: (0, 0.01, -85)", Do("look -90 -1 1", "press b", "button Wheat farm", "wait 2", "show"));
     }
@@ -270,9 +251,7 @@ public class FarmTests
         Assert.Contains("pointer: locked", Do("press b", "press escape", "show"));
 
         var shown = Do("press escape", "wait 300", "show");
-        Assert.Contains("Paused: Game paused", shown);
-        Assert.Contains("buttons: Resume, Main menu, Quit\n", shown);
-        Assert.Contains("pointer: free", shown);
+        Shows(shown, "Paused: Game paused", "buttons: Resume, Main menu, Quit\n", "pointer: free");
         Assert.DoesNotContain("Money:", shown);
 
         shown = Do("press escape", "show");
