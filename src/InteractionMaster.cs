@@ -15,11 +15,11 @@ public class InteractionMaster : MonoBehaviour
     private void Awake()
     {
         controls = new Controls();
+        controls.Player.PrimaryClick.performed += ctx => OnClick();
     }
 
     private void OnEnable()
     {
-        controls.Player.PrimaryClick.performed += ctx => OnClick();
         controls.Player.PrimaryClick.Enable();
     }
 

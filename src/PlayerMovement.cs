@@ -25,6 +25,7 @@ public class PlayerMovement : MonoBehaviour
     private void Awake()
     {
         controls = new Controls();
+        controls.Player.Jump.performed += ctx => DoJump();
     }
 
     private void OnEnable()
@@ -35,7 +36,6 @@ public class PlayerMovement : MonoBehaviour
         sprint = controls.Player.Sprint;
         sprint.Enable();
 
-        controls.Player.Jump.performed += ctx => DoJump();
         controls.Player.Jump.Enable();
     }
 

@@ -13,11 +13,11 @@ public class ToggleGrid : MonoBehaviour
     private void Awake()
     {
         controls = new Controls();
+        controls.Player.ToggleGrid.performed += ctx => ToggleTheGrid();
     }
 
     private void OnEnable()
     {
-        controls.Player.ToggleGrid.performed += ctx => ToggleTheGrid();
         controls.Player.ToggleGrid.Enable();
     }
 

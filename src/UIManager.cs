@@ -119,18 +119,18 @@ public class UIManager : MonoBehaviour
     private void Awake()
     {
         controls = new Controls();
+        controls.Player.OpenMaterialsWindow.performed += ctx => ToggleMaterialsUI();
+        controls.Player.OpenBuildingWindow.performed += ctx => ToggleBuildingUI();
+        controls.Player.Exit.performed += ctx => Exit();
         appManager = GetComponent<AppManager>();
     }
 
     private void OnEnable()
     {
-        controls.Player.OpenMaterialsWindow.performed += ctx => ToggleMaterialsUI();
         controls.Player.OpenMaterialsWindow.Enable();
 
-        controls.Player.OpenBuildingWindow.performed += ctx => ToggleBuildingUI();
         controls.Player.OpenBuildingWindow.Enable();
 
-        controls.Player.Exit.performed += ctx => Exit();
         controls.Player.Exit.Enable();
     }
 

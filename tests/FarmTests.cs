@@ -212,9 +212,15 @@ public class FarmTests
         shown = Do("press mouse", "show");
         Shows(shown, "Flour: 5", "Money: £150", "particles: Flour seller");
 
+        var interaction = GameObject.Find("Player").GetComponent<InteractionMaster>();
+        interaction.enabled = false;
+        interaction.enabled = true;
+        Materials()["Flour"] = 20;
+        Shows(Do("press mouse", "show"), "Flour: 10", "Money: £200");
+
         Materials()["Bread"] = 10;
         shown = Do("look 90 0 1", "press mouse", "show");
-        Shows(shown, "Bread: 0", "Money: £350", "particles: Bread seller");
+        Shows(shown, "Bread: 0", "Money: £400", "particles: Bread seller");
 
         Materials()["Bread"] = 10;
         Assert.Contains("Bread: 10", Do("hold s 120", "press mouse", "show"));
