@@ -15,7 +15,7 @@ public class SellFlour : MonoBehaviour
 
     public void Sell()
     {
-        // Nothing happens when stock is short; the price is per batch, not per loaf.
+        // Nothing happens when stock is short; the price is per batch, not per unit of flour.
         if (materialsController.materials["Flour"] >= numberToSell)
         {
             GetComponentInChildren<ParticleSystem>().Play();
